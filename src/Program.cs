@@ -35,29 +35,34 @@ namespace WriteRegistry
           Console.WriteLine("Writing to registry path: " + registryHive + "\\" + registryPath + " , Value=" + keyValue + " , Data=" + keyData + " Remove=" + remove);
 	        // Hive names match case-insensitively; any hive other than HKLM or HKCU writes nothing
 	        // and still returns 0.
-	        if(registryHive.ToUpper().Equals("HKLM") == true) {
-		        // CreateSubKey opens the path or creates it first, so the target path exists even
-		        // when the run only removes a key.
-		        Microsoft.Win32.RegistryKey objRegKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(registryPath);
-		        if(remove.Equals(true)==true) {
-			        // In remove mode KeyValue names a subkey tree under the path, not a value, and
-			        // KeyData is not used.
-			        objRegKey.DeleteSubKeyTree(keyValue);
-		        } else {
-			        // Writes KeyData as a string value named KeyValue, replacing any existing
-			        // value of that name.
-			        objRegKey.SetValue(keyValue, keyData);
-		        }
-	        } else {
-		        if(registryHive.ToUpper().Equals("HKCU") == true) {
-			        Microsoft.Win32.RegistryKey objRegKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(registryPath);
+	        try {
+		        if(registryHive.ToUpper().Equals("HKLM") == true) {
+			        // CreateSubKey opens the path or creates it first, so the target path exists even
+			        // when the run only removes a key.
+			        Microsoft.Win32.RegistryKey objRegKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(registryPath);
 			        if(remove.Equals(true)==true) {
+				        // In remove mode KeyValue names a subkey tree under the path, not a value, and
+				        // KeyData is not used.
 				        objRegKey.DeleteSubKeyTree(keyValue);
 			        } else {
+				        // Writes KeyData as a string value named KeyValue, replacing any existing
+				        // value of that name.
 				        objRegKey.SetValue(keyValue, keyData);
 			        }
+		        } else {
+			        if(registryHive.ToUpper().Equals("HKCU") == true) {
+				        Microsoft.Win32.RegistryKey objRegKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(registryPath);
+				        if(remove.Equals(true)==true) {
+					        objRegKey.DeleteSubKeyTree(keyValue);
+				        } else {
+					        objRegKey.SetValue(keyValue, keyData);
+				        }
 
+			        }
 		        }
+	        } catch(ArgumentException e) {
+		        Console.WriteLine(e.Message);
+		        return -1;
 	        }
 	        return 0;
         }

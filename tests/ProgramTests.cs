@@ -12,10 +12,7 @@ namespace WriteRegistry.Tests
   {
     private const string Root = @"Software\WriteRegistryTests";
 
-    private static RegistryKey Hive(string name)
-    {
-      return name == "hklm" ? Registry.LocalMachine : Registry.CurrentUser;
-    }
+    private static RegistryKey Hive(string name) => name == "hklm" ? Registry.LocalMachine : Registry.CurrentUser;
 
     private static (int, string) Run(params string[] args)
     {
@@ -55,10 +52,12 @@ namespace WriteRegistry.Tests
     public void RemoveDeletesTheSubkeyTreeAndKeepsThePath(string hive)
     {
       Run("-RegistryHive", hive, "-RegistryPath", Root + @"\Gone\Deeper", "-KeyValue", "Name", "-KeyData", "x");
+      string[] remove = { "-RegistryHive", hive, "-RegistryPath", Root, "-KeyValue", "Gone", "-KeyData", "x", "-Remove" };
 
-      Assert.Equal(0, Run("-RegistryHive", hive, "-RegistryPath", Root, "-KeyValue", "Gone", "-KeyData", "x", "-Remove").Item1);
+      Assert.Equal(0, Run(remove).Item1);
       using (RegistryKey key = Hive(hive).OpenSubKey(Root))
         Assert.Empty(key.GetSubKeyNames());
+      Assert.Equal(255, Run(remove).Item1);
     }
 
     [Fact]
