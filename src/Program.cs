@@ -15,13 +15,13 @@ namespace WriteRegistry
 
           parser.Parse();
           Console.WriteLine(parser.UsageInfo.GetHeaderAsString(78));
-          if(myCmdLine.Help == true) {
+          if(myCmdLine.Help) {
             Console.WriteLine(parser.UsageInfo.GetOptionsAsString(78));
             return 0;
           }
           // Errors are checked only after help, so asking for help exits with 0 even when required
           // options are missing.
-          if(parser.HasErrors == true) {
+          if(parser.HasErrors) {
             Console.WriteLine(parser.UsageInfo.GetErrorsAsString(78));
             return -1;
           }
@@ -36,11 +36,11 @@ namespace WriteRegistry
 	        // Hive names match case-insensitively; any hive other than HKLM or HKCU writes nothing
 	        // and still returns 0.
 	        try {
-		        if(registryHive.ToUpper().Equals("HKLM") == true) {
+		        if(registryHive.ToUpper().Equals("HKLM")) {
 			        // CreateSubKey opens the path or creates it first, so the target path exists even
 			        // when the run only removes a key.
 			        Microsoft.Win32.RegistryKey objRegKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(registryPath);
-			        if(remove.Equals(true)==true) {
+			        if(remove) {
 				        // In remove mode KeyValue names a subkey tree under the path, not a value, and
 				        // KeyData is not used.
 				        objRegKey.DeleteSubKeyTree(keyValue);
@@ -50,9 +50,9 @@ namespace WriteRegistry
 				        objRegKey.SetValue(keyValue, keyData);
 			        }
 		        } else {
-			        if(registryHive.ToUpper().Equals("HKCU") == true) {
+			        if(registryHive.ToUpper().Equals("HKCU")) {
 				        Microsoft.Win32.RegistryKey objRegKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(registryPath);
-				        if(remove.Equals(true)==true) {
+				        if(remove) {
 					        objRegKey.DeleteSubKeyTree(keyValue);
 				        } else {
 					        objRegKey.SetValue(keyValue, keyData);
